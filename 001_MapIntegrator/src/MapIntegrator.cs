@@ -1,0 +1,27 @@
+namespace MapIntegrator
+{
+	public class MapFactory
+	{
+		public static int MK_MAP {get {return 1;}}
+	
+		public static int OSMPOWM_MAP {get {return 2;}}
+
+		/// <summary>
+		/// Returns null for every maptype, including MK_MAP and OSMPOWM_MAP, so callers must handle
+		/// null.
+		/// </summary>
+		public static IMapCreator getMapCreator(int maptype)
+		{
+			return null;
+		}
+		
+	}
+
+	public interface IMapCreator
+	{
+		void dataToConvert(double minlongi,double minlati,double maxlongi, double maxlati, int zoom);
+		void setSavePath(string path);
+	}
+	
+	
+}

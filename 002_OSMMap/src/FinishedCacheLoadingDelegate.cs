@@ -1,0 +1,5 @@
+namespace OSMMap
+{
+    public delegate void FinishedCacheLoadingDelegate();
+
+}

@@ -1,0 +1,5 @@
+namespace OSMMap.TilesDownload
+{
+    public delegate void FinishedCacheLoadingDelegate();
+
+}
