@@ -7,11 +7,18 @@ namespace MapIntegrator
 		public static int OSMPOWM_MAP {get {return 2;}}
 
 		/// <summary>
-		/// Returns null for every maptype, including MK_MAP and OSMPOWM_MAP, so callers must handle
-		/// null.
+		/// Returns null for any maptype but MK_MAP and OSMPOWM_MAP, so callers must handle null.
 		/// </summary>
 		public static IMapCreator getMapCreator(int maptype)
 		{
+			if (maptype == MK_MAP)
+			{
+				return new MKMapCreator();
+			}
+			if (maptype == OSMPOWM_MAP)
+			{
+				return new OSMPOWMMapCreator();
+			}
 			return null;
 		}
 		

@@ -18,11 +18,13 @@ namespace OSMMap.TilesDownload
 
 
         /// <summary>
-        /// Leaves lat and lon unchanged; callers get back whatever they passed in.
+        /// Gives the north-west corner of tile x, y, the inverse of getTiles.
         /// </summary>
         public static void getLatLon(int x, int y, int zoom, ref double lat, ref double lon) 
         {
-
+            double n = Math.Pow(2, zoom);
+            lon = x / n * 360 - 180;
+            lat = Math.Atan(Math.Sinh(Math.PI * (1 - 2 * y / n))) * 180 / Math.PI;
         }
 
 
