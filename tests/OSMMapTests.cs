@@ -54,6 +54,7 @@ public class OSMMapTests
         BookmarkReader.addBookmark(new Bookmark(1, 2, 3, "one"));
         BookmarkReader.addBookmark(new Bookmark(4, 5, 6, "two"));
         timer.Dispose();
+        Assert.Equal("Bookmark added", RessourceReader.read("bookmark_add"));
         Assert.Equal(new[] {"1 2 3 one", "4 5 6 two"}, BookmarkReader.getAllBookmarks().Select(b => b.X + " " + b.Y + " " + b.Zoom + " " + b.Name));
     }
 

@@ -6,7 +6,7 @@ namespace OSMMap
     {
         public static string read(string key)
         {
-            return new ResourceManager(typeof(RessourceReader)).GetString(key);
+            return new ResourceManager("OSMMap.src.RessourceReader", typeof(RessourceReader).Assembly).GetString(key);
         }
     }
 }
