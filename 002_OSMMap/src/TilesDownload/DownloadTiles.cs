@@ -123,9 +123,10 @@ namespace OSMMap.TilesDownload
         {
             int loading = ++view, x = this.x, y = this.y, zoom = this.zoom;
             List<DownloadImage> missing = new List<DownloadImage>();
-            for (int i = 0; i < Math.Ceiling(w / 256); i++)
+            Size tile = getTileSize();
+            for (int i = 0; i < Math.Ceiling(w / tile.Width); i++)
             {
-                for (int j = 0; j < Math.Ceiling(h / 256); j++)
+                for (int j = 0; j < Math.Ceiling(h / tile.Height); j++)
                 {
                     DownloadImage di = new DownloadImage(i, j, getTile(x + i, y + j, zoom, false));
                     if (di.Image == null)
@@ -136,7 +137,7 @@ namespace OSMMap.TilesDownload
                 }
             }
             FinishedCache?.Invoke();
-            if (!online)
+            if (!online || missing.Count == 0)
             {
                 return;
             }
