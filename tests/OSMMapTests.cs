@@ -48,14 +48,18 @@ public class OSMMapTests
     [Fact]
     public void addedBookmarksAreListed()
     {
-        File.Delete(Path.Combine(Utils.getOSMMapPath(), "bookmark.dat"));
+        string path = Path.Combine(Utils.getOSMMapPath(), "bookmark.dat");
+        File.Delete(path);
         var timer = new System.Windows.Forms.Timer {Interval = 300, Enabled = true};
         timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().ToList().ForEach(f => f.Close());
         BookmarkReader.addBookmark(new Bookmark(1, 2, 3, "one"));
         BookmarkReader.addBookmark(new Bookmark(4, 5, 6, "two"));
-        timer.Dispose();
         Assert.Equal("Bookmark added", RessourceReader.read("bookmark_add"));
         Assert.Equal(new[] {"1 2 3 one", "4 5 6 two"}, BookmarkReader.getAllBookmarks().Select(b => b.X + " " + b.Y + " " + b.Zoom + " " + b.Name));
+        File.WriteAllText(path, "<");
+        BookmarkReader.addBookmark(new Bookmark(7, 8, 9, "three"));
+        timer.Dispose();
+        Assert.Equal("<", File.ReadAllText(path));
     }
 
     [Fact]

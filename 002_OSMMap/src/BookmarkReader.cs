@@ -11,9 +11,9 @@ namespace OSMMap
     {
         /// <summary>
         /// Returns an empty list, never null, when the file cannot be read; errors are shown to the
-        /// user instead of thrown.
+        /// user instead of thrown, unless rethrow is set.
         /// </summary>
-        public static List<Bookmark> getAllBookmarks()
+        public static List<Bookmark> getAllBookmarks(bool rethrow = false)
         {
             List<Bookmark> l = new List<Bookmark>();
             string path = getBookmarkPath();
@@ -27,8 +27,6 @@ namespace OSMMap
                         writeBookmarklist(path, ddl);
 
                 }
-                // If deserializing throws, this stream is not closed, so the file can stay locked
-                // until collected.
                 Stream s = new FileStream(path, FileMode.Open);
 
                 XmlSerializer formatter = new XmlSerializer(typeof(BookmarkList));
@@ -37,6 +35,7 @@ namespace OSMMap
                 // external entities.
                 settings.DtdProcessing = DtdProcessing.Prohibit;
                 settings.XmlResolver = null;
+                settings.CloseInput = true;
                 BookmarkList blist;
                 using (XmlReader reader = XmlReader.Create(s, settings))
                 {
@@ -48,6 +47,8 @@ namespace OSMMap
             }
             catch (Exception e)
             {
+                if (rethrow)
+                    throw;
                 MessageBox.Show(e.Message);
             }
             return l;
@@ -58,9 +59,9 @@ namespace OSMMap
             try
             {
                 string path = getBookmarkPath();
-                // Read, append, rewrite: the whole file is replaced on every add, and a failed
-                // read yields an empty list, so the write would drop existing entries.
-                List<Bookmark> l = getAllBookmarks();
+                // Read, append, rewrite: the whole file is replaced on every add; a failed
+                // read throws, so the file is left as it is.
+                List<Bookmark> l = getAllBookmarks(true);
                 l.Add(b);
                 BookmarkList bl = new BookmarkList();
                 bl.Bookmarks = l;
