@@ -14,8 +14,8 @@ namespace MapIntegrator
 		/// </summary>
 		readonly CultureInfo myCultureInfo = new CultureInfo("en-US");
 		
-		public void saveData(double longitudemax, double latitudemax, double longitutdemin, double latitudemin, string filename) {
-			 XmlDocument osmData = readData(longitudemax, latitudemax, longitutdemin, latitudemin);
+		public void saveData(double longitudemax, double latitudemax, double longitudemin, double latitudemin, string filename) {
+			 XmlDocument osmData = readData(longitudemax, latitudemax, longitudemin, latitudemin);
 	         XmlWriter writer = XmlWriter.Create(filename);
 	 
 	         osmData.Save (writer);
@@ -24,9 +24,9 @@ namespace MapIntegrator
 	         writer.Close();
 		}
 		
-		public XmlDocument readData(double longitudemax, double latitudemax, double longitutdemin, double latitudemin) {
+		public XmlDocument readData(double longitudemax, double latitudemax, double longitudemin, double latitudemin) {
 
-			string bbox = getBBox(longitutdemin,longitudemax,latitudemin,latitudemax);
+			string bbox = getBBox(longitudemin,longitudemax,latitudemin,latitudemax);
 			
 			// http://api.openstreetmap.org/api/0.5/map/?bbox=-0.78,46.81,-0.70,46.80
 			HttpWebRequest request = (HttpWebRequest) WebRequest.Create(bbox);
