@@ -23,9 +23,7 @@ namespace OSMMap
                 // parse.
                 if (!File.Exists(path))
                 {
-                    BookmarkList ddl = new BookmarkList();
-                        writeBookmarklist(path, ddl);
-
+                    writeBookmarkList(path, new BookmarkList());
                 }
                 Stream s = new FileStream(path, FileMode.Open);
 
@@ -65,7 +63,7 @@ namespace OSMMap
                 l.Add(b);
                 BookmarkList bl = new BookmarkList();
                 bl.Bookmarks = l;
-                writeBookmarklist(path, bl);
+                writeBookmarkList(path, bl);
                 MessageBox.Show(RessourceReader.read("bookmark_add"));
             }
             catch (Exception e)
@@ -83,7 +81,7 @@ namespace OSMMap
             return path;
         }
 
-        private static void writeBookmarklist(string path, BookmarkList bl)
+        private static void writeBookmarkList(string path, BookmarkList bl)
         {
             // FileMode.Create truncates any existing file before the new content is written.
             Stream s = new FileStream(path, FileMode.Create);
