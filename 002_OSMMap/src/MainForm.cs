@@ -16,9 +16,11 @@ namespace OSMMap
         private Panel map = new Panel {Dock = DockStyle.Fill};
         private ToolStripMenuItem bookmarks = new ToolStripMenuItem("Bookmarks");
         private ToolStripTextBox name = new ToolStripTextBox();
+        private Size tile;
 
         public MainForm(double longitude, double latitude, int zoom)
         {
+            tile = tiles.getTileSize();
             Text = "OSMMap";
             ClientSize = new Size(768, 536);
             MenuStrip menu = new MenuStrip();
@@ -39,7 +41,7 @@ namespace OSMMap
                 {
                     images[new Point(di.I, di.J)] = di.Image;
                 }
-                BeginInvoke(new UpdateTileDelegate((i, j, invalidate) => map.Invalidate(new Rectangle(i * 256, j * 256, 256, 256))),
+                BeginInvoke(new UpdateTileDelegate((i, j, invalidate) => map.Invalidate(new Rectangle(new Point(i * tile.Width, j * tile.Height), tile))),
                     di.I, di.J, true);
             };
             tiles.FinishedCache += () => map.Invalidate();
@@ -68,7 +70,7 @@ namespace OSMMap
                 {
                     if (cell.Value != null)
                     {
-                        e.Graphics.DrawImage(cell.Value, cell.Key.X * 256, cell.Key.Y * 256);
+                        e.Graphics.DrawImage(cell.Value, cell.Key.X * tile.Width, cell.Key.Y * tile.Height);
                     }
                 }
             }
@@ -114,8 +116,8 @@ namespace OSMMap
             }
             double minlati = 0, minlongi = 0, maxlati = 0, maxlongi = 0;
             Calculator.getLatLon(tiles.getX(), tiles.getY(), tiles.getZoom(), ref maxlati, ref minlongi);
-            Calculator.getLatLon(tiles.getX() + (map.Width + 255) / 256, tiles.getY() + (map.Height + 255) / 256,
-                tiles.getZoom(), ref minlati, ref maxlongi);
+            Calculator.getLatLon(tiles.getX() + (map.Width + tile.Width - 1) / tile.Width,
+                tiles.getY() + (map.Height + tile.Height - 1) / tile.Height, tiles.getZoom(), ref minlati, ref maxlongi);
             IMapCreator creator = MapFactory.getMapCreator(type);
             creator.setSavePath(dialog.FileName);
             creator.dataToConvert(minlongi, minlati, maxlongi, maxlati, tiles.getZoom());
